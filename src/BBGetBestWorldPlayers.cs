@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Photon;
 using System.Collections;
 using System.Linq;
 

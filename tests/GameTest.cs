@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A fresh engine, fresh game statics, an empty persistent data folder and the game server stand-in
+/// on a free loopback port for every test; the MainMenu scene and its prefabs registered.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly GameServer server;
+    protected readonly string dataPath;
+
+    protected GameTest()
+    {
+        EngineLoop.Reset();
+        typeof(BBStaticVariable).TypeInitializer.Invoke(null, null);
+        dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
+        Environment.SetEnvironmentVariable("DEVICE_ID", "device-under-test");
+        server = new GameServer(0, "IT");
+        Online(true);
+        MainMenuScene.Register();
+    }
+
+    protected void Online(bool online)
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", online ? server.Url : null);
+    }
+
+    protected static GameObject Find(string name) { return GameObject.Find(name); }
+
+    /// <summary>Loads MainMenu and runs frames until its Start has finished.</summary>
+    protected BBMainMenuController StartMainMenu()
+    {
+        EngineLoop.LoadScene("MainMenu");
+        EngineLoop.Run(0.5f);
+        return GameObject.Find("MainMenuController").GetComponent<BBMainMenuController>();
+    }
+
+    public virtual void Dispose()
+    {
+        server.Dispose();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+        if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+    }
+}
