@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -14,10 +16,19 @@ public abstract class GameTest : IDisposable
     protected readonly GameServer server;
     protected readonly string dataPath;
 
+    static readonly Dictionary<FieldInfo, object> initialStatics = new Dictionary<FieldInfo, object>();
+
+    static GameTest()
+    {
+        foreach (FieldInfo f in typeof(BBStaticVariable).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            if (!f.IsInitOnly && !f.IsLiteral) initialStatics[f] = f.GetValue(null) is Array a ? a.Clone() : f.GetValue(null);
+    }
+
     protected GameTest()
     {
         EngineLoop.Reset();
-        typeof(BBStaticVariable).TypeInitializer.Invoke(null, null);
+        foreach (var pair in initialStatics)
+            pair.Key.SetValue(null, pair.Value is Array a ? a.Clone() : pair.Value);
         dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
         Environment.SetEnvironmentVariable("DEVICE_ID", "device-under-test");

@@ -111,6 +111,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
+            EngineLoop.InitSerialized(c);
             Attach(c);
             return c;
         }

@@ -495,6 +495,19 @@ namespace UnityEngine
             if (src is Behaviour b) ((Behaviour)dst)._enabled = b._enabled;
         }
 
+        /// <summary>As Unity's serializer does for a new script: null arrays and strings become empty.</summary>
+        internal static void InitSerialized(Component c)
+        {
+            if (c.GetType().Assembly == typeof(Object).Assembly) return;
+            for (Type t = c.GetType(); t != null && Array.IndexOf(internalTypes, t) < 0; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(c) != null) continue;
+                    if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    else if (f.FieldType == typeof(string)) f.SetValue(c, string.Empty);
+                }
+        }
+
         static object CopyValue(object v, Dictionary<Object, Object> map)
         {
             if (v is Object o)
