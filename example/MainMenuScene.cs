@@ -47,11 +47,13 @@ public static class MainMenuScene
 
         GameObject completeMenu = Make("completeMenuWindow", canvas, typeof(RectTransform));
         GameObject baseMenu = Make("BaseMenuWindow", completeMenu.transform, typeof(RectTransform));
-        Make("PanelBUTTONS_Group", baseMenu.transform, typeof(RectTransform));
+        Make("PanelBUTTONS_Group", canvas, typeof(RectTransform));
         Make<Text>("TextInfo", baseMenu.transform);
         Make<Toggle>("ToggleUseRearMirrows", baseMenu.transform).isOn = true;
         Make<Toggle>("ToggleIsALowPoweredDevice", baseMenu.transform);
-        GameObject levelsView = Make("ScrollChooseLevel", baseMenu.transform, typeof(RectTransform));
+        foreach (string button in new[] { "ButtonCLEAR_CACHE", "ButtonRANKING", "ButtonRESET_INITIAL_STATE", "ButtonMULTIPLAYER", "ButtonGARAGE", "buttonFacebook" })
+            Make(button, baseMenu.transform, typeof(RectTransform), typeof(Button));
+        GameObject levelsView = Make("ScrollChooseLevel", canvas, typeof(RectTransform));
         GameObject levelsRoot = Make("PanelBUTTONS_Levels", levelsView.transform, typeof(RectTransform));
         Make("ImageBGSelectLevelTEMP", levelsRoot.transform, typeof(RectTransform), typeof(RawImage));
 

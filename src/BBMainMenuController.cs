@@ -96,6 +96,7 @@ public class BBMainMenuController : MonoBehaviour
     void Awake()
     {
         BBStaticVariable.isMultiplayerRace = false;
+        BBStaticVariable.isRankingButtonCommand = false;
 
         if (NOTUseAssetBundle == true)
         {
@@ -684,6 +685,7 @@ public class BBMainMenuController : MonoBehaviour
                 completeMenuWindow.SetActive(false);
                 ChooselevelScrollView.SetActive(false);
                 rankingSystem.SetActive(true);
+                BBStaticVariable.isRankingButtonCommand = true;
 
                 break;
             case "ButtonRESET_INITIAL_STATE":
@@ -703,6 +705,15 @@ public class BBMainMenuController : MonoBehaviour
             case "ErrorMessageContainer":
                 _go.SetActive(false);
                 BaseMenuWindow.SetActive(true);
+                break;
+            case "ButtonSAVE_NICKNAME":
+                string nickname = GameObject.Find("InputFieldNickname").GetComponent<InputField>().text;
+                if (!string.IsNullOrEmpty(nickname) && !nickname.Contains("Anonymous"))
+                {
+                    PlayerPrefs.SetString("PlayerNickName", nickname);
+                    checkForNickname.SetActive(false);
+                    BaseMenuWindow.SetActive(true);
+                }
                 break;
             case "buttonFacebook":
                 Application.OpenURL("https://www.facebook.com/FormulaWorldChallenge?ref=hl");

@@ -389,7 +389,7 @@ namespace UnityEngine
                 if (!moved)
                 {
                     co.stack.Pop();
-                    if (co.stack.Count == 0) { co.done = true; return; }
+                    if (co.stack.Count == 0) { Finish(co); return; }
                     continue;
                 }
                 object y = top.Current;
@@ -400,6 +400,14 @@ namespace UnityEngine
                 if (y is WaitForSeconds w) co.waitUntil = Time.time + w.seconds;
                 return;
             }
+        }
+
+        /// <summary>A coroutine waiting on this one resumes as soon as it ends, as in Unity.</summary>
+        static void Finish(Coroutine co)
+        {
+            co.done = true;
+            foreach (Coroutine waiting in coroutines.ToArray())
+                if (ReferenceEquals(waiting.wait, co) && Alive(waiting) && frameCount > waiting.waitFrame) Step(waiting);
         }
 
         internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
