@@ -199,6 +199,7 @@ namespace UnityEngine
                 list.AddRange(t.gameObject.GetComponents<T>());
             return list.ToArray();
         }
+        public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { _gameObject.SendMessage(methodName, value, options); }
         public void SendMessage(string methodName, SendMessageOptions options) { _gameObject.SendMessage(methodName, options); }
     }

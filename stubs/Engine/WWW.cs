@@ -36,7 +36,7 @@ namespace UnityEngine
         {
             get
             {
-                if (bundle == null && error == null && bytes != null) bundle = new AssetBundle(text);
+                if ((bundle == null || bundle.unloaded) && error == null && bytes != null) bundle = new AssetBundle(text);
                 return bundle;
             }
         }
