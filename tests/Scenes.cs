@@ -81,7 +81,7 @@ public static class Scenes
     /// <summary>A computer car, tagged AICar; also the "othersCarAI" prefab.</summary>
     public static GameObject AiCar(string name, int code)
     {
-        GameObject car = Make(name, null, typeof(Rigidbody), typeof(CarController), typeof(CarAIControl), typeof(BBCustomControllerOnAICar));
+        GameObject car = Make(name, null, typeof(Rigidbody), typeof(Collider), typeof(CarController), typeof(CarAIControl), typeof(BBCustomControllerOnAICar));
         car.tag = "AICar";
         car.GetComponent<BBCustomControllerOnAICar>().carCode = code;
         car.GetComponent<BBCustomControllerOnAICar>().carName = name;
