@@ -34,7 +34,49 @@ public static class MainMenuScene
             Make<Text>("Text", item.transform);
             return item;
         });
+        EngineLoop.RegisterPrefab("MultiplayerItemRoomUUI", () =>
+        {
+            GameObject item = Make("MultiplayerItemRoomUUI", null, typeof(RectTransform), typeof(Button));
+            item.tag = "roomButton";
+            foreach (string label in new[] { "UILabelPlayersNum", "UILabelRoomName", "UILabelButtJoin" }) Make<Text>(label, item.transform);
+            Make<RawImage>("RawImageTrack", item.transform);
+            return item;
+        });
+        EngineLoop.RegisterPrefab("MultiplayerItemRoomNoRoomsUUI", () =>
+        {
+            GameObject item = Make("MultiplayerItemRoomNoRoomsUUI", null, typeof(RectTransform));
+            item.tag = "roomButton";
+            return item;
+        });
         EngineLoop.RegisterScene("MainMenu", Build);
+    }
+
+    /// <summary>The multiplayer lobby on the menu's multiplayer panel.</summary>
+    static void BuildLobby(Transform panel)
+    {
+        GameObject connect = Make("NGuiUICompleteForMPConnect", panel, typeof(RectTransform));
+        Make<InputField>("InputFieldPlayername", connect.transform);
+        Make<InputField>("InputFieldRoomName", connect.transform);
+        Make<Text>("UILabelInfoMessageOnMPConnecting", connect.transform);
+        Make("PanelBUTTONS_Rooms", connect.transform, typeof(RectTransform));
+        var lobby = Make<BBGameControllerMultiplayer>("MultiplayerController", panel);
+        lobby.NGuiUICompleteForMPConnect = connect;
+        lobby.togglePlayersNumber = new Toggle[4];
+        int[] players = { 2, 4, 5, 6 };
+        for (int i = 0; i < 4; i++) lobby.togglePlayersNumber[i] = Make<Toggle>("ToggleMaxPlayer_" + players[i], connect.transform);
+        lobby.togglePlayersNumber[0].isOn = true;
+        lobby.ChooselevelScrollView = Make("ChooseMapContainer", panel, typeof(RectTransform));
+        lobby.UnityUIScrolllevelMapChoice = Make("ScrollMapChoice", lobby.ChooselevelScrollView.transform, typeof(RectTransform));
+        for (int i = 1; i <= 6; i++) Make("selectLevelButtonItem_TRACK_" + i, lobby.UnityUIScrolllevelMapChoice.transform, typeof(RectTransform), typeof(Button));
+        lobby.ChooselevelScrollView.SetActive(false);
+        lobby.SliderDownloadProgress = Make<Slider>("SliderDownloadProgress", panel);
+        lobby.TextDownloadProgress = Make<Text>("TextDownloadProgress", lobby.SliderDownloadProgress.transform);
+        lobby.SliderDownloadProgressOnItemChoice = Make<Slider>("SliderDownloadProgressOnItemChoice", panel);
+        lobby.TextDownloadProgressOnItemChoice = Make<Text>("TextDownloadProgressOnItemChoice", lobby.SliderDownloadProgressOnItemChoice.transform);
+        lobby.loadingText = Make("loadingText", panel, typeof(Text));
+        lobby.SliderDownloadProgress.gameObject.SetActive(false);
+        lobby.SliderDownloadProgressOnItemChoice.gameObject.SetActive(false);
+        lobby.loadingText.SetActive(false);
     }
 
     static void Build()
@@ -68,6 +110,7 @@ public static class MainMenuScene
         ranking.SetActive(false);
 
         GameObject multiplayer = Make("ContainerChooseMPServer", canvas, typeof(RectTransform));
+        BuildLobby(multiplayer.transform);
         multiplayer.SetActive(false);
         GameObject loading = Make("loadingPanel", canvas, typeof(RectTransform));
         loading.SetActive(false);

@@ -388,7 +388,7 @@ public class BBGameControllerForMultiplayer : Photon.MonoBehaviour
     {
       // The sender's name goes second; the receiver prints it as "[name]text".
       string[] valueArgs = {InputFieldChatText.text, PhotonNetwork.player.name};
-      photonView.RPC("gotChatdata", PhotonTargets.All, valueArgs );
+      photonView.RPC("gotChatdata", PhotonTargets.All, (object)valueArgs );
       chatRoot.SetActive(false);
     
     }
