@@ -44,6 +44,19 @@ public abstract class GameTest : IDisposable
 
     protected static GameObject Find(string name) { return GameObject.Find(name); }
 
+    /// <summary>A form post to one of the server's scripts, as the game makes it; the reply must be "done".</summary>
+    protected static void Post(string script, params (string, string)[] fields)
+    {
+        var form = new WWWForm();
+        foreach (var f in fields) form.AddField(f.Item1, f.Item2);
+        Assert.Equal("done", new WWW(BBStaticVariableConst.phpScriptsPrefixPath + script, form).text);
+    }
+
+    protected static void SeedScore(string table, string name, string score, string uid, string country = "ES")
+    {
+        Post("postScore_dinamic.php", ("name", name), ("score", score), ("country", country), ("uniqueid", uid), ("mytable", table));
+    }
+
     /// <summary>Loads MainMenu and runs frames until its Start has finished.</summary>
     protected BBMainMenuController StartMainMenu()
     {

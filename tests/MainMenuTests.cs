@@ -49,13 +49,6 @@ public class MainMenuTests : GameTest
         return StartMainMenu();
     }
 
-    static void SeedScore(string table, string name, string score, string uid)
-    {
-        var form = new WWWForm();
-        foreach (var f in new[] { ("name", name), ("score", score), ("country", "ES"), ("uniqueid", uid), ("mytable", table) }) form.AddField(f.Item1, f.Item2);
-        Assert.Equal("done", new WWW(BBStaticVariableConst.phpScriptsPrefixPath + "postScore_dinamic.php", form).text);
-    }
-
     [Fact]
     public void NicknameIsSavedOnlyWhenItIsAValidName()
     {

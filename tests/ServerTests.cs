@@ -68,9 +68,7 @@ public class ServerTests : GameTest
     [Fact]
     public void WorldBestFillsTheStartPanel()
     {
-        var form = new WWWForm();
-        foreach (var f in new[] { ("name", "Ace"), ("score", "61.5"), ("country", "ES"), ("uniqueid", "ace-id"), ("mytable", Table) }) form.AddField(f.Item1, f.Item2);
-        Assert.Equal("done", new WWW(BBStaticVariableConst.phpScriptsPrefixPath + "postScore_dinamic.php", form).text);
+        SeedScore(Table, "Ace", "61.5", "ace-id");
 
         StartTrack();
 

@@ -25,17 +25,10 @@ public class WorldRaceTests : GameTest
     static string TextOf(string path) { return Find(path).GetComponent<Text>().text; }
     static string Error() { GameObject e = Find("ErrorMessageContainer"); return e == null ? null : TextOf("ErrorMessageContainer/TextErrorPrefix"); }
 
-    static void Post(string script, params (string, string)[] fields)
-    {
-        var form = new WWWForm();
-        foreach (var f in fields) form.AddField(f.Item1, f.Item2);
-        Assert.Equal("done", new WWW(BBStaticVariableConst.phpScriptsPrefixPath + script, form).text);
-    }
-
     /// <summary>A ghost's four files as its own race saved them, uploaded, and its score.</summary>
     void SeedGhost(string uid, float time, int races, int car, bool withFiles = true)
     {
-        Post("postScore_dinamic.php", ("name", "nick-" + uid), ("score", time.ToString()), ("country", "US"), ("uniqueid", uid), ("mytable", Scores));
+        SeedScore(Scores, "nick-" + uid, time.ToString(), uid, "US");
         if (!withFiles) return;
         var positions = Enumerable.Range(0, 6000).Select(i => new Vector3(i, 0, time)).ToArray();
         BBSavedDataController.save(positions, uid + "_01_POS", BBSavedDataController.Mode.Overwrite);

@@ -58,7 +58,7 @@ namespace UnityStandardAssets.Vehicles.Car
             CurrentSteerAngle = steering * m_MaximumSteerAngle;
             float torque = braking ? m_BrakeTorque : 0f;
             foreach (WheelCollider w in m_WheelColliders)
-                if (w != null) { w.brakeTorque = torque; w.motorTorque = accel * m_FullTorqueOverAllWheels / 4f; w.steerAngle = CurrentSteerAngle; }
+                if (w != null) w.brakeTorque = torque;
             float target = braking ? 0f : accel * m_Topspeed;
             CurrentSpeed = Mathf.MoveTowards(CurrentSpeed, target, (braking ? m_Topspeed : m_FullTorqueOverAllWheels / 50f) * Time.deltaTime);
             m_GearNum = Math.Min(4, (int)(CurrentSpeed / m_Topspeed * 5f));

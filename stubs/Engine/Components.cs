@@ -95,8 +95,6 @@ namespace UnityEngine
     {
         public float rpm;
         public float brakeTorque;
-        public float motorTorque;
-        public float steerAngle;
     }
 
     public class AudioClip : Object

@@ -362,11 +362,6 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine co in coroutines) if (ReferenceEquals(co.owner, owner)) co.done = true;
-        }
-
         static bool Alive(Coroutine co) { return !co.done && !Object.IsNull(co.owner) && co.owner.gameObject.Live; }
 
         static bool Ready(Coroutine co)
@@ -418,11 +413,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => ReferenceEquals(i.owner, owner) && i.method == method);
         }
 
         // ---------------------------------------------------------------- errors
