@@ -97,6 +97,9 @@ public class CarAndSceneTests : GameTest
         Assert.Equal((Color.red, Color.green, Color.red), (car.ImageWheelSkiddingFL.color, car.ImageWheelSkiddingFR.color, car.ImageWheelSkiddingRR.color));
         Assert.Equal(-12.5f, car.SteeringWheel.localEulerAngles.z - 360f, 3);
 
+        gc.worldBestData._score = 1f;
+        EngineLoop.Frame();
+        Assert.StartsWith("-00:01.0", car.TextTimeDifferenceOnSteeringWheel.text);
         gc.worldBestData._score = 10f;
         for (int i = 0; i < 100; i++) { cc.Move(0, 1, 0, 0); EngineLoop.Frame(); }
         Assert.Equal(Color.red, car.TextTimeDifferenceOnSteeringWheel.color);

@@ -32,7 +32,8 @@ public abstract class GameTest : IDisposable
         dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
         Environment.SetEnvironmentVariable("DEVICE_ID", "device-under-test");
-        server = new GameServer(0, "IT");
+        Directory.CreateDirectory(Path.Combine(dataPath, "logos"));
+        server = new GameServer(0, "IT", Path.Combine(dataPath, "logos"));
         Online(true);
         MainMenuScene.Register();
     }
@@ -50,6 +51,12 @@ public abstract class GameTest : IDisposable
         var form = new WWWForm();
         foreach (var f in fields) form.AddField(f.Item1, f.Item2);
         Assert.Equal("done", new WWW(BBStaticVariableConst.phpScriptsPrefixPath + script, form).text);
+    }
+
+    /// <summary>A player's custom logo on the server.</summary>
+    protected void SeedLogo(string uid)
+    {
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "Resources", "flags", "US.png"), Path.Combine(dataPath, "logos", uid + ".png"));
     }
 
     protected static void SeedScore(string table, string name, string score, string uid, string country = "ES")

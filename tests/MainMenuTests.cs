@@ -144,17 +144,31 @@ public class MainMenuTests : GameTest
     }
 
     [Fact]
-    public void MenuButtonsOpenTheLinkTheErrorCloseTheMultiplayerPanelAndTheGarage()
+    public void LaunchOfflineShowsTheDownloadError()
+    {
+        BBMainMenuController menu = RacerMenu();
+        Online(false);
+
+        menu.gotButtonClickOnSelectGroup(Find("Button_1_GROUP"));
+        EngineLoop.Frame();
+        menu.gotButtonClickOnLevelChoose(Find("ButtonChoseLevel_1#"));
+        EngineLoop.Run(0.1f);
+
+        Assert.Equal("MainMenu", Application.loadedLevelName);
+        Assert.StartsWith("Download error", Find("ErrorMessageContainer/TextErrorPrefix").GetComponent<Text>().text);
+        menu.gotButtonClickGeneric(Find("ErrorMessageContainer"));
+        Assert.Null(Find("ErrorMessageContainer"));
+        Assert.NotNull(Find("BaseMenuWindow"));
+    }
+
+    [Fact]
+    public void MenuButtonsOpenTheLinkTheMultiplayerPanelAndTheGarage()
     {
         BBMainMenuController menu = RacerMenu();
 
         menu.gotButtonClickGeneric(Find("buttonFacebook"));
         Assert.StartsWith("https://www.facebook.com/", EngineLoop.OpenedURL);
         menu.gotButtonClickGeneric(Find("ButtonCLEAR_CACHE"));
-        GameObject error = Find("_EventMessageController").GetComponent<EventMessageController>().ErrorMessageContainer;
-        error.SetActive(true);
-        menu.gotButtonClickGeneric(error);
-        Assert.False(error.activeSelf);
 
         menu.gotButtonClickGeneric(Find("ButtonMULTIPLAYER"));
         Assert.NotNull(Find("ContainerChooseMPServer"));

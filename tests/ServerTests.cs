@@ -69,6 +69,7 @@ public class ServerTests : GameTest
     public void WorldBestFillsTheStartPanel()
     {
         SeedScore(Table, "Ace", "61.5", "ace-id");
+        SeedLogo("device-under-test");
 
         StartTrack();
 
@@ -77,6 +78,8 @@ public class ServerTests : GameTest
         Assert.Equal("World Best Score : 01:01.500", panel.Find("TextRaceInfoWORLDBestScore").GetComponent<Text>().text);
         Assert.Equal("Race Track Name : You Vs World Best - Easy Short Race", panel.Find("TextRaceInfo_TrackNAME").GetComponent<Text>().text);
         Assert.Equal("XX", panel.Find("RawImageCOUNTRY_WorldBest").GetComponent<RawImage>().texture.name);
+        Assert.Equal(1, panel.Find("RawImageIMAGE_LocalPlayer").GetComponent<RawImage>().texture.width);
+        Assert.False(panel.Find("RawImageIMAGE_WorldBest").gameObject.activeSelf);
     }
 
     [Fact]

@@ -167,6 +167,7 @@ public class WorldRaceTests : GameTest
     {
         SeedGhost("ace", 61f, 20, 5);
         SeedGhost("bob", 65f, 0, 12);
+        SeedLogo("ace");
         Load(true);
         Assert.Null(Find("ButtonSTART_RACE"));
         EngineLoop.Run(1.2f);
@@ -179,6 +180,7 @@ public class WorldRaceTests : GameTest
         Assert.Equal(("US", "skill_3"), (hud.Find("RawImageCountry").GetComponent<RawImage>().texture.name, hud.Find("RawImageSkill").GetComponent<RawImage>().texture.name));
         Assert.Equal("RaceCar V02 C05", ghosts[0].GetComponent<BBSetCatColors>().bodyMeshRenderer.material.name);
         Assert.Equal(new Vector3(0, 0, -5), ghosts[0].transform.position);
+        Assert.Equal((true, false), (ghosts[0].transform.Find("QuadGhostPlayerLogo").GetComponent<MeshRenderer>().enabled, ghosts[1].transform.Find("QuadGhostPlayerLogo").GetComponent<MeshRenderer>().enabled));
         Assert.True(PlayerPrefs.HasKey("savedWorldBestValue_1_1"));
 
         Click("ButtonSTART_RACE");
