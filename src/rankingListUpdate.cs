@@ -10,7 +10,7 @@ using UnityEngine.UI;
 public class rankingListUpdate : MonoBehaviour
 {
 	public Text TextRankingList;
-	public int rankingLimit = 20;
+	private const int rankingLimit = 20;
 
 	/// <summary>
 	/// levelButtonName is "ButtonChoseLevel_&lt;race&gt;#"; the table is the race's global score table.

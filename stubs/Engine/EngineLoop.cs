@@ -51,7 +51,7 @@ namespace UnityEngine
         public static readonly List<string> Errors = new List<string>();
         /// <summary>The last URL given to Application.OpenURL.</summary>
         public static string OpenedURL;
-        public static int frameCount { get; private set; }
+        internal static int frameCount { get; private set; }
         internal static Action beforeStart;
         internal static Action afterUpdate;
         internal static Action onReset;

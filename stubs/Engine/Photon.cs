@@ -42,8 +42,6 @@ public class TypedLobby { }
 
 public class PhotonPlayer
 {
-    static int nextId = 1;
-    public readonly int ID = nextId++;
     public string name = string.Empty;
     public readonly bool isLocal;
     public Hashtable customProperties = new Hashtable();

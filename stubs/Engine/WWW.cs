@@ -22,7 +22,7 @@ namespace UnityEngine
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
         internal static readonly Dictionary<string, WWW> cache = new Dictionary<string, WWW>();
 
-        public string url { get; private set; }
+        readonly string url;
         public string error { get; private set; }
         public byte[] bytes { get; private set; }
         public string text { get { return bytes == null ? null : System.Text.Encoding.UTF8.GetString(bytes); } }
