@@ -288,6 +288,19 @@ public class BBGameController : MonoBehaviour {
 	}
 
 
+	/// <summary>
+	/// A ghost that cannot be downloaded lets the race start without it; only the first report,
+	/// while the loading panel is still up, acts.
+	/// </summary>
+	void downloadGhostDataResult(bool res)
+	{
+		if(!res && loadingContainer.activeSelf)
+		{
+			loadingContainer.SetActive(false);
+			ButtonSTART_RACE.SetActive(true);
+		}
+	}
+
 	void gotResultForWebUpload(bool res)
 	{
 

@@ -53,8 +53,9 @@ public class BBGameControllerAIRace : MonoBehaviour {
 		// The radar stays hidden until the start button is pressed.
 		_radar.SetActive(false);
 		if(BBStaticVariable.isALongerRace){
-			// The lap count is multiplied in a shared static, so it has to run only once per load
-			// of the scene.
+			// The lap count is a shared static, so it is read again before it is multiplied on each
+			// load of the scene.
+			BBStaticVariable.setRaceLapsData(BBStaticVariable.i_currentLevelGroup, BBStaticVariable.i_currentRaceIDX);
 			BBStaticVariable.i_currentRaceLapsNumber *= 5;	
 		}
 		

@@ -120,6 +120,7 @@ public class BBMainMenuController : MonoBehaviour
         {
             PlayerPrefs.SetInt("removeFPSCounter", 0);
         }
+        PlayerPrefs.SetString("MY_UNIQUE_IDENTIFIER", SystemInfo.deviceUniqueIdentifier);
 
         // Set to false on every Awake, before createAssetBoundleDict runs.
         BBStaticVariable._useLocalAssetBoundleURL = false;
@@ -580,6 +581,7 @@ public class BBMainMenuController : MonoBehaviour
 
     public void gotButtonClickOnSelectGroup(GameObject _go)
     {
+        BBStaticVariable.isALongerRace = false;
         Destroy(GameObject.Find("ImageBGSelectLevelTEMP"));
         ChooselevelScrollView.SetActive(true);
 

@@ -190,6 +190,7 @@ public class BBPostScore : MonoBehaviour {
 				if (www.text == "done"){
 					print ("post score OK");
 					postScoreResult = true;
+					BBStaticVariable.f_currentLocalPlayerBestScore = score;
 				}else{
 					print ("There was an error posting the high score: " + www.text);
 					postScoreResult = false;

@@ -28,6 +28,15 @@ public class AiRaceTests : GameTest
         Cross("Player");
     }
 
+    void FinishYourRace()
+    {
+        Pass("Player", 1, 2, 3, 4);
+        Cross("Player");
+        Pass("Player", 1, 2);
+        Cross("Player");
+        EngineLoop.Run(0.2f);
+    }
+
     [Fact]
     public void StartLetsTheComputerCarsMoveAndOpensTheGate()
     {
@@ -102,11 +111,7 @@ public class AiRaceTests : GameTest
         Start();
         Pass("Blue", 1);
         EngineLoop.Run(1f);
-        Pass("Player", 1, 2, 3, 4);
-        Cross("Player");
-        Pass("Player", 1, 2);
-        Cross("Player");
-        EngineLoop.Run(0.2f);
+        FinishYourRace();
 
         Assert.Equal(1, PlayerPrefs.GetInt("levelDone_Group_2_level_1"));
         Assert.Equal("Racer", Assert.Single(server.Scores("race_score_idx_2_01")).name);
@@ -122,11 +127,7 @@ public class AiRaceTests : GameTest
         Load(2, nickname: false);
         Start();
         Pass("Red", 1, 2, 3, 4, 1, 2, 3);
-        Pass("Player", 1, 2, 3, 4);
-        Cross("Player");
-        Pass("Player", 1, 2);
-        Cross("Player");
-        EngineLoop.Run(0.2f);
+        FinishYourRace();
 
         Assert.Equal("Final Race Position  : 2", TextOf("RaceDoneContainer/scoreResultText_Position"));
         Assert.False(Find("RaceDoneContainer/scoreResultText_Position/cup/cupImage").GetComponent<RawImage>().enabled);
@@ -134,12 +135,30 @@ public class AiRaceTests : GameTest
     }
 
     [Fact]
-    public void TheLongerRaceOfGroup4HasFiveTimesTheLaps()
+    public void TheLongerRaceOfGroup4HasFiveTimesTheLapsAlsoAfterRepeats()
     {
         BBStaticVariable.isALongerRace = true;
         Load(4);
+        Assert.Equal("10", TextOf("remainingLapIndicator"));
+
+        for (int repeat = 0; repeat < 2; repeat++)
+        {
+            Find("GameController").SendMessage("gotButtonClick", new GameObject("ButtonREPEATRace"));
+            EngineLoop.Run(0.1f);
+        }
 
         Assert.Equal("Race Laps : 10", TextOf("InSceneStartingPanelInfoUI/TextRaceInfo_Laps"));
         Assert.Equal("10", TextOf("remainingLapIndicator"));
+    }
+
+    [Fact]
+    public void ANewDevicePostsItsScoreUnderItsOwnIdentifier()
+    {
+        StartMainMenu();
+        Load(2);
+        Start();
+        FinishYourRace();
+
+        Assert.Equal("device-under-test", Assert.Single(server.Scores("race_score_idx_2_01")).uniqueid);
     }
 }

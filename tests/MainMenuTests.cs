@@ -94,6 +94,23 @@ public class MainMenuTests : GameTest
     }
 
     [Fact]
+    public void AGroupChosenAfterGroup4RacesItsOwnLaps()
+    {
+        Scenes.RegisterAiTrack("track_1_new");
+        BBMainMenuController menu = RacerMenu();
+        menu.NOTUseAssetBundle = true;
+
+        menu.gotButtonClickOnSelectGroup(Find("Button_4_GROUP"));
+        EngineLoop.Frame();
+        menu.gotButtonClickOnSelectGroup(Find("Button_2_GROUP"));
+        EngineLoop.Frame();
+        menu.gotButtonClickOnLevelChoose(Find("ButtonChoseLevel_1#"));
+        EngineLoop.Run(0.1f);
+
+        Assert.Equal("Race Laps : 2", Find("InSceneStartingPanelInfoUI/TextRaceInfo_Laps").GetComponent<Text>().text);
+    }
+
+    [Fact]
     public void LaunchWithoutAGroupShowsTheHintForSixSeconds()
     {
         BBMainMenuController menu = RacerMenu();

@@ -126,6 +126,24 @@ public class WorldRaceTests : GameTest
     }
 
     [Fact]
+    public void AfterRepeatASlowerTimeIsComparedWithTheBestJustPosted()
+    {
+        FinishOneLap(0f);
+        EngineLoop.Run(0.5f);
+        Click("ButtonREPEATRace");
+        EngineLoop.Run(1.2f);
+        Click("ButtonSTART_RACE");
+        Cross();
+        EngineLoop.Run(2f);
+        Pass("1", "2", "3");
+        Cross();
+        EngineLoop.Run(0.2f);
+
+        Assert.StartsWith("Your Best Race Result Time : 00:01.0", TextOf("RaceDoneContainer/scoreYourBestText"));
+        Assert.StartsWith("Race Result Time : 00:02.0", TextOf("RaceDoneContainer/scoreResultText"));
+    }
+
+    [Fact]
     public void UploadsThatNeverArriveShowTheUploadErrorAfter18Seconds()
     {
         FinishOneLap(0f);
@@ -191,7 +209,7 @@ public class WorldRaceTests : GameTest
     }
 
     [Fact]
-    public void AGhostWhoseFilesFailIsRemovedFromTheServer()
+    public void AGhostWhoseFilesFailIsRemovedFromTheServerAndTheRaceStartsWithoutIt()
     {
         SeedGhost("ace", 61f, 20, 5);
         SeedGhost("lost", 63f, 0, 1, withFiles: false);
@@ -199,6 +217,11 @@ public class WorldRaceTests : GameTest
         EngineLoop.Run(0.2f);
 
         Assert.Equal(new[] { "ace" }, server.Scores(Scores).Select(r => r.uniqueid));
+        Assert.Null(Find("loadingContainer"));
+        Click("ButtonSTART_RACE");
+        EngineLoop.Run(19f);
+        Assert.Null(Find("ButtonSTART_RACE"));
+        Assert.Null(Find("loadingContainer"));
     }
 
     [Fact]
