@@ -239,6 +239,10 @@ public class BBGameController : MonoBehaviour {
 					skillRaceDoneCounter++;
 					PlayerPrefs.SetInt("skillRaceDoneCounter",skillRaceDoneCounter);
 				}
+				else
+				{
+					setRaceDoneWindow();
+				}
 				GameObject[] g = GameObject.FindGameObjectsWithTag("GhostCar");
 				foreach (GameObject go in g)
 				{
@@ -318,6 +322,7 @@ public class BBGameController : MonoBehaviour {
 		if(string.IsNullOrEmpty(PlayerPrefs.GetString("PlayerNickName"))||PlayerPrefs.GetString("PlayerNickName").Contains("Anonymous"))
 		{
 			Destroy(loadingContainer);
+			setRaceDoneWindow();
 		}
 		else
 		{

@@ -196,18 +196,18 @@ public class BBGameControllerAIRace : MonoBehaviour {
 	private int getPlayerPos(){
 		
 		if(carData.Count  > 0 ){
-			// Ranking is by checkpoints passed, highest first, with earlier last checkpoint time
-			// meant to break ties; sorting reorders carData in place.
+			// Ranking is by checkpoints passed, highest first, with the earlier last checkpoint time
+			// breaking ties; sorting reorders carData in place.
 			carData.Sort(delegate(AiCarDataPosController a, AiCarDataPosController b){
 				return (a.RaceTime).CompareTo(b.RaceTime );
 				
 			});
 			
 			
-			// Stable-order effect is not guaranteed: List.Sort is unstable, so cars with equal
-			// checkpoint counts are not certain to keep the race-time order from the first sort.
+			// List.Sort is unstable, so cars with equal checkpoint counts are compared by race time
+			// again here rather than trusting the order of the first sort.
 			carData.Sort(delegate(AiCarDataPosController a, AiCarDataPosController b){
-				return -(a.PassedCheckPointsNumber).CompareTo(b.PassedCheckPointsNumber );
+				return a.PassedCheckPointsNumber != b.PassedCheckPointsNumber ? -(a.PassedCheckPointsNumber).CompareTo(b.PassedCheckPointsNumber ) : (a.RaceTime).CompareTo(b.RaceTime );
 				
 			});
 			
@@ -235,7 +235,7 @@ public class BBGameControllerAIRace : MonoBehaviour {
 			// Same two-pass ordering as getPlayerPos; both must agree or the live position and the
 			// final position can differ.
 			carData.Sort(delegate(AiCarDataPosController a, AiCarDataPosController b){
-				return -(a.PassedCheckPointsNumber).CompareTo(b.PassedCheckPointsNumber );
+				return a.PassedCheckPointsNumber != b.PassedCheckPointsNumber ? -(a.PassedCheckPointsNumber).CompareTo(b.PassedCheckPointsNumber ) : (a.RaceTime).CompareTo(b.RaceTime );
 				
 			});
 			
@@ -368,6 +368,8 @@ public class BBGameControllerAIRace : MonoBehaviour {
 
 				if(BBStaticVariable.gotInternetReachability)
 					StartCoroutine(saveWebDataScore(currentTime));
+				else
+					setRaceDoneWindow();
 					
 				
 			}else{

@@ -60,12 +60,15 @@ public class BBGameControllerTestRecording : MonoBehaviour {
 	}
 	private void loadVector3Array(string testFile, Vector3[] param){
 	
-		// The loaded array is compared item by item with the array in memory; the first mismatch
-		// stops the test with an error.
+		// The loaded array is compared item by item with the array in memory; a different length or
+		// the first mismatch stops the test with an error.
 		Vector3[] testLoad = BBSavedDataController.loadVector3Array(testFile);
 		
+		if (param.Length != testLoad.Length){
+			Debug.LogError("Vector3 Array Test FAILED");
+			return;
+		}
 		for (int i = 0; i < testLoad.Length; i++){
-			// param must be at least as long as the loaded data, or indexing throws.
 			if (param[i] != testLoad[i]){
 				Debug.LogError("Vector3 Array Test FAILED");
 				return;

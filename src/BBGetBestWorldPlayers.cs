@@ -69,7 +69,7 @@ public class BBGetBestWorldPlayers : MonoBehaviour
 			Debug.Log("dataBlock: "+ blocchi[b]+ "   x: " + filled);
 			string[] dataBlock = blocchi[b].Split(':');
 			float bestTime;
-			if (dataBlock.Length < 5 || !float.TryParse(dataBlock[2], out bestTime))
+			if (dataBlock.Length < 5 || !float.TryParse(dataBlock[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out bestTime))
 			{
 				continue;
 			}

@@ -742,7 +742,7 @@ public class BBMainMenuController : MonoBehaviour
 
     /// <summary>
     /// Per level n+1: if done, its button turns green and the next button is made interactable. If
-    /// not done, the next button turns yellow. The first button is never made yellow.
+    /// not done, the next button turns yellow and is locked. The first button is never locked.
     /// </summary>
     private void updateLevelsButtons()
     {
@@ -767,6 +767,7 @@ public class BBMainMenuController : MonoBehaviour
                 if (n <= PanelBUTTONS_Levels.Length - 2)
                 {
                     PanelBUTTONS_Levels[n + 1].colors = blockedColorBlock;
+                    PanelBUTTONS_Levels[n + 1].interactable = false;
                 }
                 else
                 {

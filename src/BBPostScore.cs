@@ -57,9 +57,8 @@ public class BBPostScore : MonoBehaviour {
 				bestNick = speratorBestString[1];
 				bestCountry = speratorBestString[2];
 				bestIniqueId = speratorBestString[3];
-				// float.Parse uses the current culture, so a server score written with a dot can
-				// fail to parse on devices with a comma decimal separator.
-				_BBGameController.worldBestData._score = float.Parse (speratorBestString[0]);
+				// The server writes the score with a dot, whatever the device's culture.
+				_BBGameController.worldBestData._score = float.Parse (speratorBestString[0], System.Globalization.CultureInfo.InvariantCulture);
 				_BBGameController.worldBestData.nickName = speratorBestString[1];
 				_BBGameController.worldBestData.counryCode = speratorBestString[2];
 				_BBGameController.worldBestData.bestIniqueId = speratorBestString[3];
@@ -105,7 +104,7 @@ public class BBPostScore : MonoBehaviour {
 			//post score save
 			string _name = name;
 			if (string.IsNullOrEmpty(_name)){_name = "Anonymous";}
-			string _score = score.ToString();
+			string _score = score.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			Debug.Log ("[PostScore] AI [PostScore] name : score : country : URL " + _name + " - " + score + " - " + country  + "-" + newURL + "-" + uniqueID + "-" +  Application.loadedLevelName);
 			
             WWWForm form = new WWWForm();
@@ -128,8 +127,8 @@ public class BBPostScore : MonoBehaviour {
 					BBStaticVariable.networkErrorOnPostScore();
 				}
 			}else{
-				// On a transport error postScoreResult keeps its previous value.
 				print ("There was an error posting the high score: " + www.error);
+				postScoreResult = false;
 				BBStaticVariable.networkErrorOnPostScore();
 			}
 		}
@@ -175,7 +174,7 @@ public class BBPostScore : MonoBehaviour {
 			//post score save
 			string _name = name;
 			if (string.IsNullOrEmpty(_name)){_name = "Anonymous";}
-			string _score = score.ToString();
+			string _score = score.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			Debug.Log ("[PostScore][PostScore] name : score : country : URL " + _name + " - " + score + " - " + country  + "-" + newURL + "-" + uniqueID + "-" +  Application.loadedLevelName);
 			
 			WWWForm form = new WWWForm();
@@ -198,6 +197,7 @@ public class BBPostScore : MonoBehaviour {
 				}
 			}else{
 				print ("There was an error posting the high score: " + www.error);
+				postScoreResult = false;
 				BBStaticVariable.networkErrorOnPostScore();
 			}
 		}

@@ -168,6 +168,7 @@ public class BBRecordingController : MonoBehaviour {
 	public void executeSaveRaceData(){
 		// If four successful uploads do not arrive within 18 seconds, the upload error is raised.
 		Invoke("checkForWebUploadResult",18f);
+		resultControllerUploadWebData = 0;
 		StartCoroutine(_stopRecording());
 	}
 
@@ -252,7 +253,7 @@ public class BBRecordingController : MonoBehaviour {
 		
 		Debug.Log (System.DateTime.Now + " BBRecordingController [uploadFileToWebResult] result : " + res + " : " + resultControllerUploadWebData );
 		
-		// Successes are never reset, so a second save in the same session reaches four sooner.
+		// Successes are counted again from zero for each save.
 		if (resultControllerUploadWebData >= 4){
 			CancelInvoke("checkForWebUploadResult");
 			BBStaticVariable.networkSuccesUploadGhostData();

@@ -32,7 +32,8 @@ public class BBRegularRaceControllerTrigger : MonoBehaviour {
         
         // Disabling the recording controller stops the ghost data from being saved for a run off
         // the track.
-        GameObject.FindGameObjectWithTag("RecordingController").SetActive(false);//this to avoid send information to saver
+        GameObject recordingController = GameObject.FindGameObjectWithTag("RecordingController");
+        if (recordingController) recordingController.SetActive(false);//this to avoid send information to saver
         
         BBStaticVariable.errorOnCheckingRegularRace();
 	}
@@ -98,7 +99,7 @@ public class BBRegularRaceControllerTrigger : MonoBehaviour {
                     }
                     else
                     {
-                        if (_BBGameController.isRaceStarted)
+                        if (_BBGameController.isRaceStarted && enabled)
                         {
                             int checkNumber = int.Parse(gameObject.name);
                             BBStaticVariable.i_lastRegularControlPassed = checkNumber;

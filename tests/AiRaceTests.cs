@@ -6,13 +6,14 @@ using Xunit;
 
 public class AiRaceTests : GameTest
 {
-    void Load(int group, bool nickname = true)
+    void Load(int group, bool nickname = true, bool online = true, bool thirdCar = true)
     {
         Scenes.RegisterAiTrack("track_1_new");
         if (nickname) PlayerPrefs.SetString("PlayerNickName", "Racer");
         BBStaticVariable.setRaceLapsData(group, 1);
-        BBStaticVariable.gotInternetReachability = true;
+        BBStaticVariable.gotInternetReachability = online;
         EngineLoop.LoadScene("track_1_new");
+        if (!thirdCar) Find("othersCarAI(Clone)").SetActive(false);
         EngineLoop.Frame();
     }
 
@@ -55,7 +56,7 @@ public class AiRaceTests : GameTest
     [Fact]
     public void PositionsRankByCheckpointsThenByTheEarlierPass()
     {
-        Load(2);
+        Load(2, thirdCar: false);
         Start();
         EngineLoop.Run(1f);
         Pass("Red", 1);
@@ -132,6 +133,16 @@ public class AiRaceTests : GameTest
         Assert.Equal("Final Race Position  : 2", TextOf("RaceDoneContainer/scoreResultText_Position"));
         Assert.False(Find("RaceDoneContainer/scoreResultText_Position/cup/cupImage").GetComponent<RawImage>().enabled);
         Assert.Empty(server.Scores("race_score_idx_2_01"));
+    }
+
+    [Fact]
+    public void OfflineYourFinishShowsTheResult()
+    {
+        Load(2, online: false);
+        Start();
+        FinishYourRace();
+
+        Assert.Equal("Final Race Position  : 1", TextOf("RaceDoneContainer/scoreResultText_Position"));
     }
 
     [Fact]

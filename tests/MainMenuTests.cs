@@ -85,6 +85,7 @@ public class MainMenuTests : GameTest
         Button[] levels = Find("PanelBUTTONS_Levels").GetComponentsInChildren<Button>();
         Assert.Equal(Enumerable.Range(1, 6).Select(n => "ButtonChoseLevel_" + n + "#"), levels.Select(b => b.name));
         Assert.Equal(new[] { Color.green, Color.green, Color.white, Color.yellow, Color.yellow, Color.yellow }, levels.Select(b => b.colors.normalColor));
+        Assert.Equal(new[] { true, true, true, false, false, false }, levels.Select(b => b.interactable));
         Assert.Equal(Color.green, Find("Button_2_GROUP").GetComponent<Button>().colors.normalColor);
         Assert.Equal(Color.white, Find("Button_1_GROUP").GetComponent<Button>().colors.normalColor);
         Assert.False(BBStaticVariable.isALongerRace);

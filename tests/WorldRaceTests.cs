@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -82,7 +83,7 @@ public class WorldRaceTests : GameTest
         Assert.Equal("1", TextOf("remainingLapIndicator"));
         EngineLoop.Run(2f);
         Assert.StartsWith("00:02.0", TextOf("TextCurrentTime"));
-        Pass("1", "2", "3");
+        Pass("1", "1", "2", "3");
         Cross();
         Assert.Equal(("1", "! FINISH !"), (TextOf("TextLapsCounter"), TextOf("remainingLapIndicator")));
         Pass("1", "2", "3");
@@ -123,6 +124,44 @@ public class WorldRaceTests : GameTest
         Assert.Equal("Your Best Race Result Time : 00:00.500", TextOf("RaceDoneContainer/scoreYourBestText"));
         Assert.Empty(server.Scores(Scores));
         Assert.Empty(server.FileIds(Files));
+    }
+
+    [Fact]
+    public void WithoutANicknameNothingIsPostedAndTheResultShowsAtOnce()
+    {
+        Load(true);
+        PlayerPrefs.SetString("PlayerNickName", "");
+        EngineLoop.Run(1.2f);
+        Click("ButtonSTART_RACE");
+        Cross();
+        Pass("1", "2", "3");
+        Cross();
+        EngineLoop.Frame();
+
+        Assert.NotNull(Find("RaceDoneContainer"));
+        Assert.Null(Find("loadingContainer"));
+        Assert.Empty(server.Scores(Scores));
+    }
+
+    [Fact]
+    public void ADeviceWithACommaDecimalSeparatorReadsAndPostsTimesWithADot()
+    {
+        SeedGhost("ace", 61.5f, 20, 5);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = " ";
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            FinishOneLap(0f);
+            EngineLoop.Run(0.5f);
+
+            Assert.Single(GameObject.FindGameObjectsWithTag("GhostCar"));
+            Assert.Equal("World Best Race Result Time : 01:01.500", TextOf("RaceDoneContainer/worldBestScoreTextOnDoneContainer"));
+            Assert.Equal(1f, server.Scores(Scores).Single(r => r.uniqueid == "device-under-test").score, 1);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]
@@ -239,6 +278,11 @@ public class WorldRaceTests : GameTest
 
         Assert.NotNull(Find("ButtonSTART_RACE"));
         Assert.Equal("nick-ace", Assert.Single(GameObject.FindGameObjectsWithTag("GhostCar")).transform.Find("carInfoHud/TextPlayerName").GetComponent<Text>().text);
+        Click("ButtonSTART_RACE");
+        Cross();
+        Pass("1", "2", "3");
+        Cross();
+        Assert.NotNull(Find("RaceDoneContainer"));
     }
 
     [Fact]
