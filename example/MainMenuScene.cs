@@ -68,6 +68,7 @@ public static class MainMenuScene
         lobby.ChooselevelScrollView = Make("ChooseMapContainer", panel, typeof(RectTransform));
         lobby.UnityUIScrolllevelMapChoice = Make("ScrollMapChoice", lobby.ChooselevelScrollView.transform, typeof(RectTransform));
         for (int i = 1; i <= 6; i++) Make("selectLevelButtonItem_TRACK_" + i, lobby.UnityUIScrolllevelMapChoice.transform, typeof(RectTransform), typeof(Button));
+        lobby.panelSelectLevelScrollViewRoot = Make("PanelBUTTONS_Levels", lobby.ChooselevelScrollView.transform, typeof(RectTransform));
         lobby.ChooselevelScrollView.SetActive(false);
         lobby.SliderDownloadProgress = Make<Slider>("SliderDownloadProgress", panel);
         lobby.TextDownloadProgress = Make<Text>("TextDownloadProgress", lobby.SliderDownloadProgress.transform);

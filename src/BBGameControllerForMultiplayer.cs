@@ -102,6 +102,7 @@ public class BBGameControllerForMultiplayer : Photon.MonoBehaviour
       GameObject.Find("ButtonSTART_RACE").SetActive(false);
     }
    GameObject.Find("remainingLapIndicator").GetComponent<Text>().text = BBStaticVariable.i_currentRaceLapsNumber.ToString();
+   TextCurrentTime = GameObject.Find("TextCurrentTime").GetComponent<Text>();
    GameObject.Find("remainingLapIndicatorFLAG_1").GetComponent<RawImage>().texture = BBStaticVariable.getTextureByCountryCode("US");
    GameObject.Find("remainingLapIndicatorFLAG_2").GetComponent<RawImage>().texture = BBStaticVariable.getTextureByCountryCode("US");
 

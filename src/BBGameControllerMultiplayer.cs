@@ -145,7 +145,7 @@ public class BBGameControllerMultiplayer : Photon.MonoBehaviour
         for (int i = 0; i < levCount; i++)
         {
             GameObject goCrated = Instantiate(itemToInstantiate) as GameObject;
-            goCrated.name = "ButtonChoseLevel_" + (i + 1);
+            goCrated.name = "selectLevelButtonItem_TRACK_" + (i + 1);
             goCrated.transform.SetParent(panelSelectLevelScrollViewRoot.transform, false);
             goCrated.transform.GetComponentInChildren<Text>().text = (i + 1).ToString();
         }
@@ -348,6 +348,7 @@ public class BBGameControllerMultiplayer : Photon.MonoBehaviour
 
 
         PanelBUTTONS_Levels = GameObject.Find("PanelBUTTONS_Levels").transform.GetComponentsInChildren<Button>();
+        PanelBUTTONS_GroupList = GameObject.Find("PanelBUTTONS_Group").transform.GetComponentsInChildren<Button>();
 
         _BBMainMenuSoundController.playAudio("tap");
 
@@ -586,6 +587,9 @@ public class BBGameControllerMultiplayer : Photon.MonoBehaviour
                 if (!string.IsNullOrEmpty(www.error))
                 {
                     Debug.Log(www.error);
+                    www = null;
+                    PhotonNetwork.isMessageQueueRunning = true;
+                    PhotonNetwork.Disconnect();
                     yield break;
                 }
 
@@ -919,7 +923,7 @@ public class BBGameControllerMultiplayer : Photon.MonoBehaviour
 
         UILabelInfoMessageOnMPConnecting.text = "Loading Game Please Wait...";
 
-        PhotonNetwork.CreateRoom(InputFieldRoomName.text, new RoomOptions() { maxPlayers = (byte)maxPlayerNumber }, null);
+        PhotonNetwork.CreateRoom(InputFieldRoomName.text, true, true, maxPlayerNumber, new Hashtable() { { "MapName", "0_1" }, { "mapSceneToLoad", BBStaticVariable._NOTUseAssetBoundle ? "track_1_new" : "track_1" } }, null);
         PhotonNetwork.playerName = prefix + InputFieldPlayername.text;
     }
 

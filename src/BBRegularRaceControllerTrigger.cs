@@ -76,7 +76,7 @@ public class BBRegularRaceControllerTrigger : MonoBehaviour {
                 {
                     // The room property "raceStarted" must exist and hold an int, or the cast
                     // throws.
-                    if ((int)PhotonNetwork.room.customProperties["raceStarted"] == 1)
+                    if ((int)PhotonNetwork.room.customProperties["raceStarted"] == 1 && enabled)
                     {
                         int checkNumber = int.Parse(gameObject.name);
                         BBStaticVariable.i_lastRegularControlPassed = checkNumber;

@@ -59,6 +59,8 @@ public class MultiplayerTests : GameTest
         EngineLoop.Frame();
         Assert.Equal(("Fast lane", 5, "[LNX]Ann", true), (PhotonNetwork.room.name, PhotonNetwork.room.maxPlayers, PhotonNetwork.playerName, PhotonNetwork.isMasterClient));
         Assert.Equal("On Created Room Done", Label());
+        EngineLoop.Run(1.2f);
+        Assert.Equal("track_1_new", Application.loadedLevelName);
     }
 
     [Fact]
@@ -72,7 +74,9 @@ public class MultiplayerTests : GameTest
         lobby.togglePlayersNumber[1].isOn = true;
         BBStaticVariable._NOTUseAssetBoundle = true;
 
-        lobby.gotButtonClickOnLevelChoose(Find("selectLevelButtonItem_TRACK_3"));
+        lobby.gotButtonClickOnSelectGroup(Find("Button_1_GROUP"));
+        EngineLoop.Frame();
+        lobby.gotButtonClickOnLevelChoose(lobby.PanelBUTTONS_Levels[2].gameObject);
         EngineLoop.Run(1.2f);
 
         Assert.Equal(("[0][3]R1", 4, "0_3"), (PhotonNetwork.room.name, PhotonNetwork.room.maxPlayers, (string)PhotonNetwork.room.customProperties["MapName"]));
@@ -94,6 +98,22 @@ public class MultiplayerTests : GameTest
         Assert.False(PhotonNetwork.isMasterClient);
         Assert.Equal("track_2_new", Application.loadedLevelName);
         Assert.Equal("Assets/Scenes/track_2.unity", BBStaticVariable.assetBundleMP.GetAllScenePaths()[0]);
+    }
+
+    [Fact]
+    public void AMapThatCannotBeDownloadedLeavesTheRoomForTheMenu()
+    {
+        OpenLobby();
+        PhotonNetwork.AddRoom("[0][2]Their room", 1, 4, Map("track_2"));
+        EngineLoop.Run(0.1f);
+        Online(false);
+
+        Find("MultiplayerController").SendMessage("gotItemRoomClick", Find("PanelBUTTONS_Rooms/[0][2]Their room"));
+        EngineLoop.Run(1.2f);
+
+        Assert.Null(PhotonNetwork.room);
+        Assert.True(PhotonNetwork.isMessageQueueRunning);
+        Assert.NotNull(Find("BaseMenuWindow"));
     }
 
     [Fact]
@@ -204,6 +224,9 @@ public class MultiplayerTests : GameTest
         Assert.Equal(new Vector3(0, 0, -50), Find("[LNX]Ann").transform.position);
         Assert.Contains("Race Alreadt Started You Can Only See!", Messages());
         Assert.Null(Find("ButtonSTART_RACE"));
+        Cross();
+        EngineLoop.Run(1f);
+        Assert.StartsWith("00:01", TextOf("TextCurrentTime"));
     }
 
     [Fact]
@@ -240,7 +263,7 @@ public class MultiplayerTests : GameTest
         Assert.Equal(0, race.lapsCounter);
 
         PhotonNetwork.room.SetCustomProperties(new Hashtable { { "raceStarted", 1 } });
-        Pass("1", "2");
+        Pass("1", "1", "2");
         Cross();
         Assert.Equal((1, "! FINISH !"), (race.lapsCounter, TextOf("remainingLapIndicator")));
         Pass("1", "2");
