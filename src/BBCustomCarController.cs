@@ -484,7 +484,6 @@ public class BBCustomCarController : MonoBehaviour {
 
         // Clips are loaded from Resources by number, so clips 1 to numberOfMusicClip must exist.
         AudioClip _clip = Resources.Load("Game_music/With love from Vertex Studio (" + currentMusicOn.ToString() + ")") as AudioClip;
-        AudioSource _as = GameObject.Find("MusicBackgroung").GetComponent<AudioSource>();
 
         musicBG.clip = _clip;
         musicBG.Play();
@@ -517,7 +516,6 @@ public class BBCustomCarController : MonoBehaviour {
                 }
 
                 AudioClip _clip = Resources.Load("Game_music/With love from Vertex Studio (" + currentMusicOn.ToString() + ")") as AudioClip;
-                AudioSource _as = GameObject.Find("MusicBackgroung").GetComponent<AudioSource>();
 
                 musicBG.clip = _clip;
                 musicBG.Play();

@@ -68,7 +68,6 @@ public class BBGameControllerAIRace : MonoBehaviour {
 	
 	void Start () {
 		
-		GameObject _g = GameObject.Find("ButtonSTART_RACE");
 		_playerCarController = GameObject.FindGameObjectWithTag("Player").GetComponent<CarController>();
 		TextracePlayerPositionView_1 = GameObject.Find("TextracePlayerPositionView_1").GetComponent<Text>();
 		TextracePlayerPositionView_2 = GameObject.Find("TextracePlayerPositionView_2").GetComponent<Text>();
@@ -184,8 +183,7 @@ public class BBGameControllerAIRace : MonoBehaviour {
 				// The checkpoint time is recorded for ranking ties; it uses the player race clock,
 				// which only advances after the player has crossed the line.
 				carData[a].RaceTime = currentTime;
-				int _passedCheckPointsNumber = carData[a].PassedCheckPointsNumber; _passedCheckPointsNumber++;
-				carData[a].PassedCheckPointsNumber =  _passedCheckPointsNumber;
+				carData[a].PassedCheckPointsNumber++;
 			}
 		}
 		

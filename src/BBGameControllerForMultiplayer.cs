@@ -474,7 +474,7 @@ public class BBGameControllerForMultiplayer : Photon.MonoBehaviour
 	      chat_repeatShowmessageValue = blocchi[6];
 	      chat_ShowMessagelink = blocchi[2];
 	      chat_ShowMessagelinkValue = blocchi[3];
-	      InvokeRepeating("showChatMessage", (float)repTime, (float)repTime);}
+	      InvokeRepeating("showChatMessage", repTime, repTime);}
     }
   }
 }

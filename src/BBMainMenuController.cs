@@ -144,7 +144,7 @@ public class BBMainMenuController : MonoBehaviour
         {
             Input.gyro.enabled = false;
         }
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
     }
 
     /// <summary>
@@ -212,7 +212,7 @@ public class BBMainMenuController : MonoBehaviour
         // Assigned only after Start's yields. Callbacks that play sounds rely on this having run.
         _BBMainMenuSoundController = GameObject.Find("soundController").GetComponent<BBMainMenuSoundController>();
 
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
     }
 
     // Update is called once per frame

@@ -62,8 +62,7 @@ public class BBQualityController : MonoBehaviour {
             // The prefab must exist under a Resources folder with exactly this name, or
             // Instantiate receives null.
             Object prefab = Resources.Load(playerCarName);
-            GameObject clone;
-            clone = Instantiate(prefab, spot.position, spot.rotation) as GameObject;
+            Instantiate(prefab, spot.position, spot.rotation);
             Destroy(spot.gameObject);
             
             
@@ -71,8 +70,7 @@ public class BBQualityController : MonoBehaviour {
             if(playerCarName.Contains("AI")){
 				Transform spot2 = GameObject.Find("othersCarAIPosition").transform;
 				Object prefab2 = Resources.Load("othersCarAI");
-				GameObject clone2;
-				clone2 = Instantiate(prefab2, spot2.position, spot2.rotation) as GameObject;
+				Instantiate(prefab2, spot2.position, spot2.rotation);
 				Destroy(spot2.gameObject);
 			}
             
@@ -90,7 +88,7 @@ public class BBQualityController : MonoBehaviour {
             GameObject[] pilots = GameObject.FindGameObjectsWithTag("pilot");
             foreach (GameObject _pilots in pilots)
             {
-                if ((bool)_pilots)
+                if (_pilots)
                 {
                     Destroy(_pilots);
                 }
@@ -130,7 +128,7 @@ public class BBQualityController : MonoBehaviour {
 					gh.GetComponent<MeshRenderer>().enabled = false;	
 				}
 				foreach (GameObject tr in toRemoveOnLowSettings){
-					if ((bool)tr){
+					if (tr){
 						Destroy(tr);
 					}
 				}
@@ -146,7 +144,7 @@ public class BBQualityController : MonoBehaviour {
                     // player, delete it
                     GameObject[] pilots = GameObject.FindGameObjectsWithTag("pilot");
 					foreach (GameObject _pilots in pilots){
-						if ((bool)_pilots){
+						if (_pilots){
 							Destroy(_pilots);
 						}
 					}	

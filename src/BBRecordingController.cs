@@ -220,26 +220,18 @@ public class BBRecordingController : MonoBehaviour {
 	
 	//SET PLAYER DATA
 	private void setPlayerIdentifierData(){
-		string _currentPlayerUniqueIdentifier_POS = string.Empty;
-		string _currentPlayerUniqueIdentifier_ROT = string.Empty;
-		string _currentPlayerUniqueIdentifier_COL = string.Empty;
-		string _currentPlayerUniqueIdentifier_SKI = string.Empty;
 		if(useFakeIdentifier){
-			_currentPlayerUniqueIdentifier_POS = fakePlayerUniqueIdentifier + "_" + BBStaticVariable.s_currentRaceIDX + "_POS";
-			_currentPlayerUniqueIdentifier_ROT = fakePlayerUniqueIdentifier + "_" + BBStaticVariable.s_currentRaceIDX + "_ROT";
-			_currentPlayerUniqueIdentifier_COL = SystemInfo.deviceUniqueIdentifier + "_" + BBStaticVariable.s_currentRaceIDX + "_COL";
-			_currentPlayerUniqueIdentifier_SKI = SystemInfo.deviceUniqueIdentifier + "_" + BBStaticVariable.s_currentRaceIDX + "_SKI";
+			currentPlayerUniqueIdentifier_POS = fakePlayerUniqueIdentifier + "_" + BBStaticVariable.s_currentRaceIDX + "_POS";
+			currentPlayerUniqueIdentifier_ROT = fakePlayerUniqueIdentifier + "_" + BBStaticVariable.s_currentRaceIDX + "_ROT";
+			currentPlayerUniqueIdentifier_COL = SystemInfo.deviceUniqueIdentifier + "_" + BBStaticVariable.s_currentRaceIDX + "_COL";
+			currentPlayerUniqueIdentifier_SKI = SystemInfo.deviceUniqueIdentifier + "_" + BBStaticVariable.s_currentRaceIDX + "_SKI";
 		}else{
-			_currentPlayerUniqueIdentifier_POS = SystemInfo.deviceUniqueIdentifier + "_" + BBStaticVariable.s_currentRaceIDX + "_POS";
-			_currentPlayerUniqueIdentifier_ROT = SystemInfo.deviceUniqueIdentifier + "_" + BBStaticVariable.s_currentRaceIDX + "_ROT";
-			_currentPlayerUniqueIdentifier_COL = SystemInfo.deviceUniqueIdentifier + "_" + BBStaticVariable.s_currentRaceIDX + "_COL";
-			_currentPlayerUniqueIdentifier_SKI = SystemInfo.deviceUniqueIdentifier + "_" + BBStaticVariable.s_currentRaceIDX + "_SKI";
+			currentPlayerUniqueIdentifier_POS = SystemInfo.deviceUniqueIdentifier + "_" + BBStaticVariable.s_currentRaceIDX + "_POS";
+			currentPlayerUniqueIdentifier_ROT = SystemInfo.deviceUniqueIdentifier + "_" + BBStaticVariable.s_currentRaceIDX + "_ROT";
+			currentPlayerUniqueIdentifier_COL = SystemInfo.deviceUniqueIdentifier + "_" + BBStaticVariable.s_currentRaceIDX + "_COL";
+			currentPlayerUniqueIdentifier_SKI = SystemInfo.deviceUniqueIdentifier + "_" + BBStaticVariable.s_currentRaceIDX + "_SKI";
 			PlayerPrefs.SetString("MY_UNIQUE_IDENTIFIER",SystemInfo.deviceUniqueIdentifier);
 		}
-		currentPlayerUniqueIdentifier_POS = _currentPlayerUniqueIdentifier_POS;
-		currentPlayerUniqueIdentifier_ROT = _currentPlayerUniqueIdentifier_ROT;
-		currentPlayerUniqueIdentifier_COL = _currentPlayerUniqueIdentifier_COL;
-		currentPlayerUniqueIdentifier_SKI = _currentPlayerUniqueIdentifier_SKI;
 	}
 	
 	/// <summary>

@@ -212,7 +212,7 @@ public class BBStaticVariable : BBStaticVariableConst
 	/// <summary>mm:ss.fff, with a minus sign before negative values.</summary>
 	public static string formatTime(float seconds)
 	{
-		int ms = (int)System.Math.Round(System.Math.Abs((double)seconds) * 1000.0);
+		int ms = (int)System.Math.Round(System.Math.Abs(seconds) * 1000.0);
 		return string.Format(CultureInfo.InvariantCulture, "{0}{1:00}:{2:00}.{3:000}", seconds < 0 ? "-" : "", ms / 60000, (ms / 1000) % 60, ms % 1000);
 	}
 
