@@ -6,8 +6,8 @@ public class BBCreateRadarFinder : MonoBehaviour {
     void Start()
     {
         // Only objects tagged myBaseBuilding or enemy get a radar marker. Any other tag leaves
-        // isBuilding false, and nothing is created.
-        bool isBuilding = false;
+        // hasRadarMarker false, and nothing is created.
+        bool hasRadarMarker = false;
        
         string shadr = string.Empty;
         PrimitiveType pt = PrimitiveType.Plane;
@@ -30,7 +30,7 @@ public class BBCreateRadarFinder : MonoBehaviour {
 
             _layer = BBStaticVariable._layerPlayerBuilding;
 
-            isBuilding = true;
+            hasRadarMarker = true;
             
         }
         else if (gameObject.tag == "enemy")
@@ -47,10 +47,10 @@ public class BBCreateRadarFinder : MonoBehaviour {
 
             _layer = BBStaticVariable._layerEnemy;
 
-            isBuilding = true;
+            hasRadarMarker = true;
         }
 
-        if (isBuilding)
+        if (hasRadarMarker)
         {
             GameObject obj = GameObject.CreatePrimitive(pt);
             obj.transform.parent = transform;

@@ -189,10 +189,10 @@ public class BBCustomCarController : MonoBehaviour {
          
         }
 
-        Transform _th = transform.FindChild("SoundController/radioVoices");
-        if (_th)
+        Transform radioVoicesTransform = transform.FindChild("SoundController/radioVoices");
+        if (radioVoicesTransform)
         {
-            radioVoices = _th.GetComponent<AudioSource>();
+            radioVoices = radioVoicesTransform.GetComponent<AudioSource>();
         }
 
         setCarMaterial();

@@ -126,12 +126,12 @@ public class BBGameController : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		foreach (Transform g in GameObject.FindGameObjectWithTag("RecordingController").GetComponent<BBRecordingController>().ghostStartingPosition) 
+		foreach (Transform startingPosition in GameObject.FindGameObjectWithTag("RecordingController").GetComponent<BBRecordingController>().ghostStartingPosition) 
 		{
-			MeshRenderer[] a = g.GetComponentsInChildren<MeshRenderer>();
-			foreach (MeshRenderer aa in a)
+			MeshRenderer[] dummyRenderers = startingPosition.GetComponentsInChildren<MeshRenderer>();
+			foreach (MeshRenderer dummyRenderer in dummyRenderers)
 			{
-				aa.enabled=false;
+				dummyRenderer.enabled=false;
 			}
 		}
 		_playerCarController = GameObject.FindGameObjectWithTag("Player").GetComponent<CarController>();
@@ -166,9 +166,9 @@ public class BBGameController : MonoBehaviour {
 			_radar.SetActive(true);
 			break;
 		case "ButtonREPEATRace":
-			string[] a = BBStaticVariable.getAssetBundleData(BBStaticVariable.i_currentLevelGroup,BBStaticVariable.i_currentRaceIDX,BBStaticVariable._useLocalAssetBoundleURL);
-			BBStaticVariable.Unload(a[0],0,true);
-			StartCoroutine(BBStaticVariable.loadSceneFromBoudle(a[0],a[1]));
+			string[] assetBundleData = BBStaticVariable.getAssetBundleData(BBStaticVariable.i_currentLevelGroup,BBStaticVariable.i_currentRaceIDX,BBStaticVariable._useLocalAssetBoundleURL);
+			BBStaticVariable.Unload(assetBundleData[0],0,true);
+			StartCoroutine(BBStaticVariable.loadSceneFromBoudle(assetBundleData[0],assetBundleData[1]));
 			break;
 		case "ButtonMAINMENU":
 			BBStaticVariable.BBLoadlevel("MainMenu");
@@ -182,9 +182,9 @@ public class BBGameController : MonoBehaviour {
 
 	void executeStartRace()
 	{
-		MeshRenderer a =GameObject.Find("RT Prop START V01 C01").GetComponent<MeshRenderer>();
-		a.materials[0].SetColor("_Color",Color.green);
-		a.materials[2].SetColor("_Color",Color.green);
+		MeshRenderer mr =GameObject.Find("RT Prop START V01 C01").GetComponent<MeshRenderer>();
+		mr.materials[0].SetColor("_Color",Color.green);
+		mr.materials[2].SetColor("_Color",Color.green);
 
 		TextCurrentTime = GameObject.Find("TextCurrentTime").GetComponent<Text>();
 		TextLapsCounter = GameObject.Find("TextLapsCounter").GetComponent<Text>();
@@ -199,10 +199,10 @@ public class BBGameController : MonoBehaviour {
 	void resetRegularLapController()
 	{
 		waitingForCheckregularRace = 1;
-		GameObject[] g = GameObject.FindGameObjectsWithTag("regularLapController");
-		foreach (GameObject go in g)
+		GameObject[] regularLapControllerTriggers = GameObject.FindGameObjectsWithTag("regularLapController");
+		foreach (GameObject trigger in regularLapControllerTriggers)
 		{
-			go.GetComponent<BBRegularRaceControllerTrigger>().enabled=true;
+			trigger.GetComponent<BBRegularRaceControllerTrigger>().enabled=true;
 		}
 	}
 
@@ -243,10 +243,10 @@ public class BBGameController : MonoBehaviour {
 				{
 					setRaceDoneWindow();
 				}
-				GameObject[] g = GameObject.FindGameObjectsWithTag("GhostCar");
-				foreach (GameObject go in g)
+				GameObject[] ghostCars = GameObject.FindGameObjectsWithTag("GhostCar");
+				foreach (GameObject ghostCar in ghostCars)
 				{
-					go.BroadcastMessage("setCanRotateOnGhost",false,SendMessageOptions.DontRequireReceiver);
+					ghostCar.BroadcastMessage("setCanRotateOnGhost",false,SendMessageOptions.DontRequireReceiver);
 				}
 			}
 			else
@@ -281,10 +281,10 @@ public class BBGameController : MonoBehaviour {
 				GameObject.Find("remainingLapIndicator").GetComponent<Text>().text = (BBStaticVariable.i_currentRaceLapsNumber - 1).ToString();
 			}
 
-			GameObject[] g = GameObject.FindGameObjectsWithTag("GhostCar");
-			foreach (GameObject go in g)
+			GameObject[] ghostCars = GameObject.FindGameObjectsWithTag("GhostCar");
+			foreach (GameObject ghostCar in ghostCars)
 			{
-				go.BroadcastMessage("setCanRotateOnGhost",true,SendMessageOptions.DontRequireReceiver);
+				ghostCar.BroadcastMessage("setCanRotateOnGhost",true,SendMessageOptions.DontRequireReceiver);
 			}
 
 		}
@@ -448,9 +448,9 @@ public class BBGameController : MonoBehaviour {
 
 	private bool isARegularRace()
 	{
-		GameObject[] g = GameObject.FindGameObjectsWithTag("regularLapController");
-		Debug.Log ("||||||||||||||||||||||||||||||||||||||||||||||||||||||isARegularRace|||||||||||||||||||||||||||||| : "+g.Length+" : "+BBStaticVariable.i_lastRegularControlPassed);	
-		if(g.Length == BBStaticVariable.i_lastRegularControlPassed)
+		GameObject[] regularLapControllerTriggers = GameObject.FindGameObjectsWithTag("regularLapController");
+		Debug.Log ("||||||||||||||||||||||||||||||||||||||||||||||||||||||isARegularRace|||||||||||||||||||||||||||||| : "+regularLapControllerTriggers.Length+" : "+BBStaticVariable.i_lastRegularControlPassed);	
+		if(regularLapControllerTriggers.Length == BBStaticVariable.i_lastRegularControlPassed)
 		{
 			return true;
 		}

@@ -427,50 +427,50 @@ public class BBGameControllerAIRace : MonoBehaviour {
 		( _go.transform.FindChild("RawImageCOUNTRY_Track") ).GetComponent<RawImage>().texture =   BBStaticVariable.getTextureByCountryCode( _raceInfo[1] );
 		
 		
-		GameObject _go2 = GameObject.Find("InSceneStartingPanelInfoUICARData");
+		GameObject goCARInfo = GameObject.Find("InSceneStartingPanelInfoUICARData");
 		
 		if(PlayerPrefs.GetInt("GOT_CUSTOM_CAR_SETTINGS") == 1 ){
-			( _go2.transform.FindChild("TextCARData_AngularGrip") ).GetComponent<Text>().text =   "Angular Grip : " + PlayerPrefs.GetString("CUST_CAR_ANGULAR_GRIP");
-			( _go2.transform.FindChild("TextCARData_MAXSpeed") ).GetComponent<Text>().text =   "Top Speed : " + PlayerPrefs.GetString("CUST_CAR_MAX_SPEED");
-			( _go2.transform.FindChild("TextCARData_MAXSteerAngle") ).GetComponent<Text>().text =   "MAX Steer Angle : " + PlayerPrefs.GetString("CUST_CAR_MAX_STEER_ANGLE");
-			( _go2.transform.FindChild("TextCARData_MAXTorque") ).GetComponent<Text>().text =   "MAX Torque : " + PlayerPrefs.GetString("CUST_CAR_MAX_TORQUE");
-			( _go2.transform.FindChild("TextCARData_SpeedMode") ).GetComponent<Text>().text =   "Speed Mode : " + PlayerPrefs.GetString("CUST_CAR_SPEED_TYPE");
+			( goCARInfo.transform.FindChild("TextCARData_AngularGrip") ).GetComponent<Text>().text =   "Angular Grip : " + PlayerPrefs.GetString("CUST_CAR_ANGULAR_GRIP");
+			( goCARInfo.transform.FindChild("TextCARData_MAXSpeed") ).GetComponent<Text>().text =   "Top Speed : " + PlayerPrefs.GetString("CUST_CAR_MAX_SPEED");
+			( goCARInfo.transform.FindChild("TextCARData_MAXSteerAngle") ).GetComponent<Text>().text =   "MAX Steer Angle : " + PlayerPrefs.GetString("CUST_CAR_MAX_STEER_ANGLE");
+			( goCARInfo.transform.FindChild("TextCARData_MAXTorque") ).GetComponent<Text>().text =   "MAX Torque : " + PlayerPrefs.GetString("CUST_CAR_MAX_TORQUE");
+			( goCARInfo.transform.FindChild("TextCARData_SpeedMode") ).GetComponent<Text>().text =   "Speed Mode : " + PlayerPrefs.GetString("CUST_CAR_SPEED_TYPE");
 			
 			string driveType = PlayerPrefs.GetString("CUST_CAR_DRIVE_TYPE");	
-			( _go2.transform.FindChild("TextCARData_DriveType") ).GetComponent<Text>().text =   "Drive Type : " + driveType;
+			( goCARInfo.transform.FindChild("TextCARData_DriveType") ).GetComponent<Text>().text =   "Drive Type : " + driveType;
 			
 			switch(driveType){
 				case "FRONT":
-				( _go2.transform.FindChild("RawImageDriveType") ).GetComponent<RawImage>().texture =  Resources.Load("Sports_Car_front") as Texture;
+				( goCARInfo.transform.FindChild("RawImageDriveType") ).GetComponent<RawImage>().texture =  Resources.Load("Sports_Car_front") as Texture;
 				break;
 				case "BACK":
-				( _go2.transform.FindChild("RawImageDriveType") ).GetComponent<RawImage>().texture =  Resources.Load("Sports_Car_back") as Texture;
+				( goCARInfo.transform.FindChild("RawImageDriveType") ).GetComponent<RawImage>().texture =  Resources.Load("Sports_Car_back") as Texture;
 				break;
 				case "BOTH":
-				( _go2.transform.FindChild("RawImageDriveType") ).GetComponent<RawImage>().texture =  Resources.Load("Sports_Car_both") as Texture;
+				( goCARInfo.transform.FindChild("RawImageDriveType") ).GetComponent<RawImage>().texture =  Resources.Load("Sports_Car_both") as Texture;
 				break;
 				
 			}
 		}else{
 			
-			( _go2.transform.FindChild("TextCARData_AngularGrip") ).GetComponent<Text>().text =   "Angular Grip : " + BBStaticVariable.customDefaultCarSetting[5] ;
-			( _go2.transform.FindChild("TextCARData_MAXSpeed") ).GetComponent<Text>().text =   "Top Speed : " + BBStaticVariable.customDefaultCarSetting[3];
-			( _go2.transform.FindChild("TextCARData_MAXSteerAngle") ).GetComponent<Text>().text =   "MAX Steer Angle : " + BBStaticVariable.customDefaultCarSetting[4];
-			( _go2.transform.FindChild("TextCARData_MAXTorque") ).GetComponent<Text>().text =   "MAX Torque : " + BBStaticVariable.customDefaultCarSetting[2] ;
-			( _go2.transform.FindChild("TextCARData_SpeedMode") ).GetComponent<Text>().text =   "Speed Mode : " + BBStaticVariable.customDefaultCarSetting[1] ;
+			( goCARInfo.transform.FindChild("TextCARData_AngularGrip") ).GetComponent<Text>().text =   "Angular Grip : " + BBStaticVariable.customDefaultCarSetting[5] ;
+			( goCARInfo.transform.FindChild("TextCARData_MAXSpeed") ).GetComponent<Text>().text =   "Top Speed : " + BBStaticVariable.customDefaultCarSetting[3];
+			( goCARInfo.transform.FindChild("TextCARData_MAXSteerAngle") ).GetComponent<Text>().text =   "MAX Steer Angle : " + BBStaticVariable.customDefaultCarSetting[4];
+			( goCARInfo.transform.FindChild("TextCARData_MAXTorque") ).GetComponent<Text>().text =   "MAX Torque : " + BBStaticVariable.customDefaultCarSetting[2] ;
+			( goCARInfo.transform.FindChild("TextCARData_SpeedMode") ).GetComponent<Text>().text =   "Speed Mode : " + BBStaticVariable.customDefaultCarSetting[1] ;
 			
 			string driveType = BBStaticVariable.customDefaultCarSetting[0];	
-			( _go2.transform.FindChild("TextCARData_DriveType") ).GetComponent<Text>().text =   "Drive Type : " + driveType;
+			( goCARInfo.transform.FindChild("TextCARData_DriveType") ).GetComponent<Text>().text =   "Drive Type : " + driveType;
 			
 			switch(driveType){
 				case "FRONT":
-				( _go2.transform.FindChild("RawImageDriveType") ).GetComponent<RawImage>().texture =  Resources.Load("Sports_Car_front") as Texture;
+				( goCARInfo.transform.FindChild("RawImageDriveType") ).GetComponent<RawImage>().texture =  Resources.Load("Sports_Car_front") as Texture;
 				break;
 				case "BACK":
-				( _go2.transform.FindChild("RawImageDriveType") ).GetComponent<RawImage>().texture =  Resources.Load("Sports_Car_back") as Texture;
+				( goCARInfo.transform.FindChild("RawImageDriveType") ).GetComponent<RawImage>().texture =  Resources.Load("Sports_Car_back") as Texture;
 				break;
 				case "BOTH":
-				( _go2.transform.FindChild("RawImageDriveType") ).GetComponent<RawImage>().texture =  Resources.Load("Sports_Car_both") as Texture;
+				( goCARInfo.transform.FindChild("RawImageDriveType") ).GetComponent<RawImage>().texture =  Resources.Load("Sports_Car_both") as Texture;
 				break;
 				
 			}

@@ -72,9 +72,9 @@ public class BBGameControllerForMultiplayer : Photon.MonoBehaviour
 		
     string MapName = (string)PhotonNetwork.room.customProperties["MapName"];
     // The map name must be at least 3 characters long, or Substring throws.
-    string cha = MapName.Substring(0, 1);
-    string chap = MapName.Substring(2, 1);
-    Debug.Log("******************************** : " +  MapName + "  PhotonNetwork.playerList.Length : " + PhotonNetwork.playerList.Length + " : " + cha + " : " + chap);
+    string mapGroup = MapName.Substring(0, 1);
+    string mapRace = MapName.Substring(2, 1);
+    Debug.Log("******************************** : " +  MapName + "  PhotonNetwork.playerList.Length : " + PhotonNetwork.playerList.Length + " : " + mapGroup + " : " + mapRace);
     
     int rndnumber = Random.Range(0, spawnPoint.Length);
     

@@ -554,7 +554,7 @@ public class BBGameControllerMultiplayer : Photon.MonoBehaviour
     IEnumerator
     LoadMap(string sceneName)
     {
-        string tempString = string.Empty;
+        string bundleSceneName = string.Empty;
 
 
 
@@ -574,7 +574,7 @@ public class BBGameControllerMultiplayer : Photon.MonoBehaviour
 
             urlToUse = "http://assets.example/formulaworldchallenge_2/bundles4/Android/scenes/" + sceneName;
             BBStaticVariable.loadedMPBundle = urlToUse;
-            tempString = sceneName + "_new";
+            bundleSceneName = sceneName + "_new";
 
 
 
@@ -601,7 +601,7 @@ public class BBGameControllerMultiplayer : Photon.MonoBehaviour
 
 
                 BBStaticVariable.isMultiplayerRace = true;
-                PhotonNetwork.LoadLevel(tempString);
+                PhotonNetwork.LoadLevel(bundleSceneName);
 
                 yield return null;
 
@@ -858,41 +858,41 @@ public class BBGameControllerMultiplayer : Photon.MonoBehaviour
     Texture
     getButtImage(string trackCode)
     {
-        Texture tmp = null;
+        Texture trackImage = null;
 
         if (trackCode.Contains("[0][1]"))
         {
-            tmp = Resources.Load("track_1_1#") as Texture;
+            trackImage = Resources.Load("track_1_1#") as Texture;
         }
         else
             if (trackCode.Contains("[0][2]"))
         {
-            tmp = Resources.Load("track_1_2#") as Texture;
+            trackImage = Resources.Load("track_1_2#") as Texture;
         }
         else
             if (trackCode.Contains("[0][3]"))
         {
-            tmp = Resources.Load("track_1_3#") as Texture;
+            trackImage = Resources.Load("track_1_3#") as Texture;
         }
         else
             if (trackCode.Contains("[0][4]"))
         {
-            tmp = Resources.Load("track_1_4#") as Texture;
+            trackImage = Resources.Load("track_1_4#") as Texture;
         }
         else
             if (trackCode.Contains("[0][5]"))
         {
-            tmp = Resources.Load("track_1_5#") as Texture;
+            trackImage = Resources.Load("track_1_5#") as Texture;
         }
         else
             if (trackCode.Contains("[0][6]"))
         {
-            tmp = Resources.Load("track_1_6#") as Texture;
+            trackImage = Resources.Load("track_1_6#") as Texture;
         }
 
-        if (tmp != null)
+        if (trackImage != null)
         {
-            return tmp;
+            return trackImage;
         }
 
         return null;

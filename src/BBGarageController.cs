@@ -128,9 +128,9 @@ public class BBGarageController : MonoBehaviour
 	}
 
 	
-	private void gotSetSelectedcar(GameObject buttName)
+	private void gotSetSelectedcar(GameObject carButton)
 	{
-		int selectedCarCode = int.Parse (buttName.name);
+		int selectedCarCode = int.Parse (carButton.name);
 		BBStaticVariable.selectedCarCode = selectedCarCode;
 		PlayerPrefs.SetInt ("selectedCarCode", selectedCarCode);
 	

@@ -284,13 +284,13 @@ public class BBGetBestWorldPlayers : MonoBehaviour
 		
 			_BBRecordingController.worldBestPlayerStruct[i].car.GetComponent<BBSetCatColors>().setCarIdx(_BBRecordingController.worldBestPlayerStruct[i].skill[1]);
 		
-			MeshRenderer tmpMR=  _BBRecordingController.worldBestPlayerStruct[i].car.transform.FindChild("QuadGhostPlayerLogo").gameObject.GetComponent<MeshRenderer>();
-			StartCoroutine(BBStaticVariable.setCustomLogoOnMesh(tmpMR,_BBRecordingController.worldBestPlayerStruct[i].worldBestUniqueID));			
+			MeshRenderer logoRenderer=  _BBRecordingController.worldBestPlayerStruct[i].car.transform.FindChild("QuadGhostPlayerLogo").gameObject.GetComponent<MeshRenderer>();
+			StartCoroutine(BBStaticVariable.setCustomLogoOnMesh(logoRenderer,_BBRecordingController.worldBestPlayerStruct[i].worldBestUniqueID));			
 		}	
 		
 			// remove spawn dummies
-		foreach (Transform asp in _BBRecordingController.ghostStartingPosition) {
-			Destroy(asp.gameObject);
+		foreach (Transform startingPosition in _BBRecordingController.ghostStartingPosition) {
+			Destroy(startingPosition.gameObject);
 		}
 	}		
 		
@@ -322,12 +322,12 @@ public class BBGetBestWorldPlayers : MonoBehaviour
 			// Remove PLAYER SAVING
 		if(canDeletePlayerScore)
 		{
-			string tmpKey = fileIDX.Substring(0,fileIDX.IndexOf("_"));
+			string playerUID = fileIDX.Substring(0,fileIDX.IndexOf("_"));
 			
 			string _url2 = UrldeletePlayerScore;		
 			WWWForm form2 = new WWWForm();
 			form2.AddField("table",BBStaticVariable.s_currentTABLEForScore );
-			form2.AddField("dataid",tmpKey);
+			form2.AddField("dataid",playerUID);
 			
 			WWW www2 = new WWW(_url2, form2);
 			yield return www2;

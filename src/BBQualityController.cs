@@ -86,11 +86,11 @@ public class BBQualityController : MonoBehaviour {
             QualitySettings.SetQualityLevel(0);
             // pilots, delete them
             GameObject[] pilots = GameObject.FindGameObjectsWithTag("pilot");
-            foreach (GameObject _pilots in pilots)
+            foreach (GameObject pilot in pilots)
             {
-                if (_pilots)
+                if (pilot)
                 {
-                    Destroy(_pilots);
+                    Destroy(pilot);
                 }
             } 
         }
@@ -143,9 +143,9 @@ public class BBQualityController : MonoBehaviour {
                 if (!usingInGarage){
                     // player, delete it
                     GameObject[] pilots = GameObject.FindGameObjectsWithTag("pilot");
-					foreach (GameObject _pilots in pilots){
-						if (_pilots){
-							Destroy(_pilots);
+					foreach (GameObject pilot in pilots){
+						if (pilot){
+							Destroy(pilot);
 						}
 					}	
                 }
