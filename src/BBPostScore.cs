@@ -51,17 +51,17 @@ public class BBPostScore : MonoBehaviour {
 			// reply must be "score:nick:country:id" with at least four fields, or the indexing
 			// below throws.
 			if (!string.IsNullOrEmpty(worldBestValue) && worldBestValue.Length != 3){
-				string[] speratorBestString;
-				speratorBestString = worldBestValue.Split(':');
-				bestScore = speratorBestString[0];
-				bestNick = speratorBestString[1];
-				bestCountry = speratorBestString[2];
-				bestIniqueId = speratorBestString[3];
+				string[] worldBestFields;
+				worldBestFields = worldBestValue.Split(':');
+				bestScore = worldBestFields[0];
+				bestNick = worldBestFields[1];
+				bestCountry = worldBestFields[2];
+				bestIniqueId = worldBestFields[3];
 				// The server writes the score with a dot, whatever the device's culture.
-				_BBGameController.worldBestData._score = float.Parse (speratorBestString[0], System.Globalization.CultureInfo.InvariantCulture);
-				_BBGameController.worldBestData.nickName = speratorBestString[1];
-				_BBGameController.worldBestData.counryCode = speratorBestString[2];
-				_BBGameController.worldBestData.bestIniqueId = speratorBestString[3];
+				_BBGameController.worldBestData._score = float.Parse (worldBestFields[0], System.Globalization.CultureInfo.InvariantCulture);
+				_BBGameController.worldBestData.nickName = worldBestFields[1];
+				_BBGameController.worldBestData.counryCode = worldBestFields[2];
+				_BBGameController.worldBestData.bestIniqueId = worldBestFields[3];
 				// The info panel is refreshed on every path, including errors, so the start screen
 				// never waits on this request.
 				_BBGameController.setStaringInfoPanel();
