@@ -925,6 +925,9 @@ public class BBGameControllerMultiplayer : Photon.MonoBehaviour
 
         PhotonNetwork.CreateRoom(InputFieldRoomName.text, true, true, maxPlayerNumber, new Hashtable() { { "MapName", "0_1" }, { "mapSceneToLoad", BBStaticVariable._NOTUseAssetBoundle ? "track_1_new" : "track_1" } }, null);
         PhotonNetwork.playerName = prefix + InputFieldPlayername.text;
+        PhotonNetwork.player.SetCustomProperties(new Hashtable() { { "pname", PhotonNetwork.player.name } });
+        PhotonNetwork.player.SetCustomProperties(new Hashtable() { { "pcountry", PlayerPrefs.GetString("countryCode") } });
+        PhotonNetwork.player.SetCustomProperties(new Hashtable() { { "pskill", PlayerPrefs.GetInt("skillRaceDoneCounter") } });
     }
 
 

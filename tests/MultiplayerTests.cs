@@ -54,6 +54,7 @@ public class MultiplayerTests : GameTest
         Assert.Null(PhotonNetwork.room);
 
         player.text = "Ann";
+        RegisterRace();
         lobby.getmaxPlayerNumber(Find("ToggleMaxPlayer_5").GetComponent<Toggle>());
         lobby.CreateNewRoom();
         EngineLoop.Frame();
@@ -61,6 +62,8 @@ public class MultiplayerTests : GameTest
         Assert.Equal("On Created Room Done", Label());
         EngineLoop.Run(1.2f);
         Assert.Equal("track_1_new", Application.loadedLevelName);
+        Assert.Equal("[LNX]Ann", TextOf("[LNX]Ann/carInfoHud/TextPlayerName"));
+        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
